@@ -43,7 +43,7 @@ namespace ExcelDataReader
                     {
                         for (int i = 0; i < _reader.FieldCount; ++i)
                         {
-                            Add_Column(table, Convert.ToString(_reader.GetValue(i)), i);
+                            Add_Column(table, Convert.ToString(_reader.GetValue(i)));
                         }
                         bHeaderPending = false;
 
@@ -52,7 +52,7 @@ namespace ExcelDataReader
 
                     for (int i = table.Columns.Count; i < _reader.FieldCount; ++i)
                     {
-                        Add_Column(table, "", i);
+                        Add_Column(table, "");
                     }
 
                     DataRow row = table.NewRow();
@@ -73,13 +73,13 @@ namespace ExcelDataReader
         }
 
         /// <summary>
-        /// A blank or repeated name becomes "Column" and the column's index.
+        /// A blank or repeated name is left to the DataTable, which gives the next free "ColumnN".
         /// </summary>
-        private static void Add_Column(DataTable _table, string _strName, int _nIndex)
+        private static void Add_Column(DataTable _table, string _strName)
         {
             if (string.IsNullOrWhiteSpace(_strName) || _table.Columns.Contains(_strName))
             {
-                _strName = "Column" + _nIndex;
+                _strName = "";
             }
 
             _table.Columns.Add(_strName, typeof(object));
