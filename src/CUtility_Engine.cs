@@ -708,7 +708,7 @@ namespace BRINELIA
         /// </summary>
         public static bool Compare_Public_Internal_Field<T>(T _objA, T _objB)
         {
-            return Compare_Object(_objA, _objB, new HashSet<object>());
+            return Compare_Object(_objA, _objB, new HashSet<object>(new CReference_Comparer()));
         }
 
         public static List<string> Enum_To_List<T>() where T : Enum
@@ -728,8 +728,24 @@ namespace BRINELIA
         }
 
         /// <summary>
-        /// _lstObject records objects already entered, so cyclic graphs end. An object met again
-        /// counts as equal.
+        /// Matches objects by reference, so distinct objects with equal values are each compared.
+        /// </summary>
+        private class CReference_Comparer : IEqualityComparer<object>
+        {
+            public new bool Equals(object _objA, object _objB)
+            {
+                return ReferenceEquals(_objA, _objB);
+            }
+
+            public int GetHashCode(object _obj)
+            {
+                return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(_obj);
+            }
+        }
+
+        /// <summary>
+        /// _lstObject records objects already entered, so cyclic graphs end. An object met again,
+        /// the same reference, counts as equal.
         /// </summary>
         private static bool Compare_Object(object _objA, object _objB, HashSet<object> _lstObject)
         {
@@ -790,7 +806,8 @@ namespace BRINELIA
 
             // Value-like types are compared with Equals, and anything else is compared field by
             // field.
-            if (typeA.IsPrimitive || typeA.IsEnum || typeA == typeof(string) || typeA == typeof(decimal))
+            if (typeA.IsPrimitive || typeA.IsEnum || typeA == typeof(string) || typeA == typeof(decimal)
+                || typeA == typeof(DateTime) || typeA == typeof(DateTimeOffset) || typeA == typeof(TimeSpan) || typeA == typeof(Guid))
             {
                 return _objA.Equals(_objB);
             }

@@ -31,6 +31,8 @@ namespace BRINELIA.Tests
         internal List<string> m_lstName = new List<string>();
         private int m_nHidden;
         public CNode m_next;
+        public List<(int, int)> m_lstPoint = new List<(int, int)>();
+        public DateTime m_dtTime;
 
         public CNode(int _nHidden)
         {
@@ -274,6 +276,19 @@ namespace BRINELIA.Tests
             nodeA.m_next = new CNode(0) { m_nValue = 1 };
             nodeB.m_next = new CNode(0) { m_nValue = 2 };
             Assert.False(CUtility_Engine.Compare_Public_Internal_Field(nodeA, nodeB));
+
+            // Two equal structs in A are distinct fields, each compared with B.
+            nodeB.m_next = nodeA.m_next;
+            nodeA.m_lstPoint.AddRange(new[] { (1, 1), (1, 1) });
+            nodeB.m_lstPoint.AddRange(new[] { (1, 1), (2, 2) });
+            Assert.False(CUtility_Engine.Compare_Public_Internal_Field(nodeA, nodeB));
+
+            // A DateTime keeps its value in private fields, but is still compared.
+            nodeB.m_lstPoint[1] = (1, 1);
+            nodeB.m_dtTime = new DateTime(2026, 12, 13);
+            Assert.False(CUtility_Engine.Compare_Public_Internal_Field(nodeA, nodeB));
+            nodeA.m_dtTime = nodeB.m_dtTime;
+            Assert.True(CUtility_Engine.Compare_Public_Internal_Field(nodeA, nodeB));
         }
     }
 }
