@@ -659,7 +659,6 @@ namespace BRINELIA
                 {
                     Type elemType = type.GetElementType();
 
-                    // 배열 예시
                     Array rawArray = (Array)_objValue;
                     Array convertedArray = Array.CreateInstance(elemType, rawArray.Length);
 
