@@ -426,7 +426,7 @@ namespace BRINELIA
                 long _nFree = _CurrentDriveInfo.TotalFreeSpace;
                 _nUsed = _nTotal - _nFree;
 
-                return ((float)_nUsed / (float)_nTotal) * 100;
+                return ((float)_nUsed / _nTotal) * 100;
             }
 
             return 0;
