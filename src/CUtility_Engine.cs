@@ -743,10 +743,10 @@ namespace BRINELIA
         }
 
         /// <summary>
-        /// _lstObject records objects already entered, so cyclic graphs end. An object met again,
+        /// _setVisited records objects already entered, so cyclic graphs end. An object met again,
         /// the same reference, counts as equal.
         /// </summary>
-        private static bool Compare_Object(object _objA, object _objB, HashSet<object> _lstObject)
+        private static bool Compare_Object(object _objA, object _objB, HashSet<object> _setVisited)
         {
             if (_objA == _objB)
             {
@@ -756,12 +756,12 @@ namespace BRINELIA
             {
                 return false;
             }
-            if (_lstObject.Contains(_objA))
+            if (_setVisited.Contains(_objA))
             {
                 return true;
             }
 
-            _lstObject.Add(_objA);
+            _setVisited.Add(_objA);
 
             const BindingFlags _eReflectionFlags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
@@ -780,7 +780,7 @@ namespace BRINELIA
                     object v1 = _fieldInfo.GetValue(_objA);
                     object v2 = _fieldInfo.GetValue(_objB);
 
-                    if (false == Compare_Value(v1, v2, _lstObject))
+                    if (false == Compare_Value(v1, v2, _setVisited))
                     {
                         return false; // 불일치
                     }
@@ -790,7 +790,7 @@ namespace BRINELIA
             return true;
         }
 
-        private static bool Compare_Value(object _objA, object _objB, HashSet<object> _lstObject)
+        private static bool Compare_Value(object _objA, object _objB, HashSet<object> _setVisited)
         {
             if (_objA == _objB)
             {
@@ -830,7 +830,7 @@ namespace BRINELIA
                     }
                     if (bMove1 == true)
                     {
-                        if (false == Compare_Value(_enumerator1.Current, _enumerator2.Current, _lstObject))
+                        if (false == Compare_Value(_enumerator1.Current, _enumerator2.Current, _setVisited))
                         {
                             return false;
                         }
@@ -844,7 +844,7 @@ namespace BRINELIA
                 return true;
             }
 
-            return Compare_Object(_objA, _objB, _lstObject);
+            return Compare_Object(_objA, _objB, _setVisited);
         }
     }
 }
