@@ -277,7 +277,7 @@ namespace BRINELIA.Tests
             nodeB.m_next = new CNode(0) { m_nValue = 2 };
             Assert.False(CUtility_Engine.Compare_Public_Internal_Field(nodeA, nodeB));
 
-            // Two equal structs in A are distinct fields, each compared with B.
+            // Two equal structs in A's list are each compared with B's element at the same place.
             nodeB.m_next = nodeA.m_next;
             nodeA.m_lstPoint.AddRange(new[] { (1, 1), (1, 1) });
             nodeB.m_lstPoint.AddRange(new[] { (1, 1), (2, 2) });
